@@ -26,11 +26,11 @@ namespace ToolsPortal.Classes
             {
                 doc = XDocument.Load(reader);
             }
-            IEnumerable<XElement> queueElems = doc.Root.Elements("Service");
+            IEnumerable<XElement> serviceElems = doc.Root.Elements("Service");
             // Select is deferred, so each Service element is parsed anew on every enumeration of
             // the result; a missing child or malformed address surfaces then, not when Load
             // returns.
-            return queueElems.Select(xmlElem => Load(xmlElem));
+            return serviceElems.Select(xmlElem => Load(xmlElem));
         }
 
         public static PseudoStatsServerConfig Load(XElement xmlElem)
